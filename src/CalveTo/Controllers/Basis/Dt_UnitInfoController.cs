@@ -1,0 +1,28 @@
+using Microsoft.AspNetCore.Http;
+using Microsoft.AspNetCore.Mvc;
+using NewLife;
+using DORDEBEX_Core;
+using DORDEBEX_Core.BaseController;
+using DORDEBEX_Core.Helper;
+using DORDEBEX_IBusinessServices;
+using DORDEBEX_IServices;
+using DORDEBEX_IStorageBasicServices;
+using DORDEBEX_Model.Models;
+using Microsoft.AspNetCore.Mvc.Filters;
+using DORDEBEX_Core.Authorization;
+using DORDEBEX_Model;
+
+namespace CalveTo.Controllers
+{
+    [Route("api/Dt_UnitInfo")]
+    [ApiController]
+    public class Dt_UnitInfoController : ApiBaseController<IDt_UnitInfoService, Dt_UnitInfo>
+    {
+        private readonly IHttpContextAccessor _httpContextAccessor;
+        public Dt_UnitInfoController(IDt_UnitInfoService service, IHttpContextAccessor httpContextAccessor)
+            : base(service)
+        {
+            _httpContextAccessor = httpContextAccessor;
+        }
+    }
+}
