@@ -13,7 +13,7 @@ namespace CalveTo.Controllers
 {
     [Route("api/[controller]")]
     [ApiController]
-    public class Sys_RegistrationController : ApiBaseController<ISys_CompanyRegistrationService, Sys_User>
+    public class Sys_RegistrationController : ApiBaseController<ISys_CompanyRegistrationService, Sys_CompanyRegistration>
     {
         private readonly IHttpContextAccessor _httpContextAccessor;
         public Sys_RegistrationController(ISys_CompanyRegistrationService userService, IHttpContextAccessor httpContextAccessor) : base(userService)
