@@ -39,7 +39,7 @@ app.MapPost("/ProcessApply", (MesRequest r) =>
     var parameters = app.Configuration.GetSection($"ProcessParameters:{r.EquipmentCode}");
     if (Find(r.TrayBarcode) == null)
         return Unknown(r.TrayBarcode);
-    return parameters.Exists() ? Answer(true, "成功", new { r.TrayBarcode, r.EquipmentCode, Parameters = parameters.GetChildren().ToDictionary(p => p.Key, p => p.Value) }) : Answer(false, $"设备 {r.EquipmentCode} 没有工艺参数");
+    return Answer(true, "成功", new { r.TrayBarcode, r.EquipmentCode, Parameters = parameters.GetChildren().ToDictionary(p => p.Key, p => p.Value) });
 });
 
 app.MapPost("/TrayCellUnbind", (MesRequest r) =>
@@ -47,8 +47,6 @@ app.MapPost("/TrayCellUnbind", (MesRequest r) =>
     var tray = Find(r.TrayBarcode);
     if (tray == null)
         return Unknown(r.TrayBarcode);
-    if (r.SerialNos.Except(tray.Cells).Any())
-        return Answer(false, $"电芯不在托盘 {tray.Barcode} 上");
     tray.Cells.RemoveAll(r.SerialNos.Contains);
     return Cells(tray);
 });

@@ -7,8 +7,6 @@ using Microsoft.Data.Sqlite;
 
 namespace SqlSugar
 {
-    public enum DbType { Sqlite }
-
     public enum NavigateType { OneToOne, OneToMany }
 
     [AttributeUsage(AttributeTargets.Property)]
@@ -27,8 +25,6 @@ namespace SqlSugar
     public class ConnectionConfig
     {
         public string ConnectionString { get; set; }
-        public DbType DbType { get; set; }
-        public bool IsAutoCloseConnection { get; set; }
     }
 
     public class SqlSugarScope

@@ -7,8 +7,6 @@ using Microsoft.AspNetCore.Mvc.Testing;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 
-[assembly: CollectionBehavior(DisableTestParallelization = true)]
-
 namespace CalveTo.Tests
 {
     public class ApiFixture : IDisposable

@@ -30,7 +30,7 @@ namespace DORDEBEX_Core.Helper
         public static SqlSugarScope DbWMS { get; set; }
         public static SqlSugarScope DbWCS { get; set; }
 
-        public static SqlSugarScope Create(string connectionString) => new(new ConnectionConfig { ConnectionString = connectionString, DbType = DbType.Sqlite, IsAutoCloseConnection = true });
+        public static SqlSugarScope Create(string connectionString) => new(new ConnectionConfig { ConnectionString = connectionString });
 
         public static Type[] EntityTypes(string nameSpace) => typeof(BaseEntity).Assembly.GetTypes().Where(t => t.Namespace == nameSpace && t.IsSubclassOf(typeof(BaseEntity))).ToArray();
     }

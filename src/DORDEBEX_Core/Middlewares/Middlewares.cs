@@ -12,11 +12,7 @@ namespace DORDEBEX_Core.Middlewares
         public static void UseSwaggerMiddle(this IApplicationBuilder app, Func<Stream> streamHtml)
         {
             app.UseSwagger();
-            app.UseSwaggerUI(c =>
-            {
-                c.SwaggerEndpoint("/swagger/v1/swagger.json", "CalveTo v1");
-                c.IndexStream = streamHtml;
-            });
+            app.UseSwaggerUI(c => c.IndexStream = streamHtml);
         }
 
         public static void UseIpLimitMiddle(this IApplicationBuilder app) => app.UseIpRateLimiting();
