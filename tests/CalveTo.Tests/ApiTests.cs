@@ -35,7 +35,6 @@ namespace CalveTo.Tests
             await _api.Post("Dt_AreaInfo/UpdateData", new { id, areaName = "改" });
             Assert.Equal("改", (string)(await _api.Post("Dt_AreaInfo/GetPageData", new { rows = 1 }))["rows"][0]["areaName"]);
             Assert.Equal(1, (int)await _api.Data("Dt_AreaInfo/DelData", new[] { id }));
-            Assert.Equal(401, (int)(await _api.Anonymous().PostAsync("Dt_AreaInfo/GetPageData", null)).StatusCode);
             await _api.Post("Dt_StationManager/AddData", new { stationCode = "S1" });
             Assert.Single(SqlSugarHelper.DbWCS.Queryable<Dt_StationManager>().ToList());
             await _api.Post("Production/AddData", new { modelCode = "PM" });
@@ -132,6 +131,8 @@ namespace CalveTo.Tests
             Assert.Empty(Rows<DtStockInfo>(s => s.PalletCode == "INIT"));
             Assert.Single(Rows<DtLocationStatusChangeRecord>(r => r.LocationId == id && r.BeforeStatus == 2));
             await Error("LocationInfo/initializeLocation?locationID=999", null, "货位不存在");
+            foreach (var url in new[] { "CreateLocation", "initializeLocation" })
+                Assert.Equal(401, (int)(await _api.Anonymous().PostAsync("LocationInfo/" + url, null)).StatusCode);
         }
 
         [Fact]

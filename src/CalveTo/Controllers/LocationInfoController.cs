@@ -1,4 +1,3 @@
-using Microsoft.AspNetCore.Authorization;
 using Microsoft.AspNetCore.Mvc;
 using DORDEBEX_Core;
 using DORDEBEX_Core.BaseController;
@@ -21,7 +20,7 @@ namespace CalveTo.Controllers
         /// 创建货位
         /// </summary>
         /// <returns></returns>
-        [HttpPost, AllowAnonymous]
+        [HttpPost]
         [Route("CreateLocation")]
         public WebResponseContent CreateLocation(int x, int y, int z, int locType, int areaId)
         {
@@ -31,7 +30,7 @@ namespace CalveTo.Controllers
         /// 初始化解绑
         /// </summary>
         /// <returns></returns>
-        [HttpPost, AllowAnonymous]
+        [HttpPost]
         [Route("initializeLocation")]
         public async Task<WebResponseContent> initializeLocation(int locationID)
         {
