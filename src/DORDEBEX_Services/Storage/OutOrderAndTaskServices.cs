@@ -1,4 +1,5 @@
 using DORDEBEX_Core;
+using DORDEBEX_Core.Helper;
 using DORDEBEX_DTO.Order;
 using DORDEBEX_IStorageTaskServices;
 using DORDEBEX_Model.Models;
@@ -102,8 +103,15 @@ namespace DORDEBEX_StorageTaskServices
         {
             while (!stoppingToken.IsCancellationRequested)
             {
-                using (var scope = _scopeFactory.CreateScope())
-                    await scope.ServiceProvider.GetRequiredService<IDt_TaskService>().StockCheckingAsync();
+                try
+                {
+                    using (var scope = _scopeFactory.CreateScope())
+                        await scope.ServiceProvider.GetRequiredService<IDt_TaskService>().StockCheckingAsync();
+                }
+                catch (Exception ex)
+                {
+                    ConsoleHelper.WriteErrorLine(ex.ToString(), ConsoleColor.Red);
+                }
                 await Task.Delay(TimeSpan.FromSeconds(10), stoppingToken);
             }
         }
