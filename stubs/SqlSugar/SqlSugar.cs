@@ -179,7 +179,11 @@ namespace SqlSugar
         {
             var rows = _db.Load(typeof(T)).Cast<T>().ToList();
             if (_include) _db.IncludeFirstLayer(rows, typeof(T));
-            return rows.Where(x => _where.All(w => w(x))).ToList();
+            // 导航为空的行不匹配（同 SQL 联表）
+            return rows.Where(x => _where.All(w =>
+            {
+                try { return w(x); } catch (NullReferenceException) { return false; }
+            })).ToList();
         }
 
         public Task<List<T>> ToListAsync() => Task.FromResult(ToList());

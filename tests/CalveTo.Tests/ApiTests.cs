@@ -213,6 +213,7 @@ namespace CalveTo.Tests
         [Fact]
         public async Task DueStock_GetsOutboundTaskInBackground()
         {
+            SqlSugarHelper.DbWMS.Insertable(new DtStockInfo { PalletCode = "LOST", OutboundTime = DateTime.Now }).ExecuteCommand();
             var due = AddStock("DUE", "rd", 2, outboundTime: DateTime.Now.AddMinutes(-1));
             var later = AddStock("LATER", "rd", 2, outboundTime: DateTime.Now.AddHours(1));
             for (var i = 0; i < 30 && Location(due).LocationStatus == 2; i++)
