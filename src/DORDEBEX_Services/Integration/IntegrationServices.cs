@@ -45,15 +45,28 @@ namespace DORDEBEX_IStoragIntegrationServices
             if (stock == null)
                 return WebResponseContent.Instance.Error("托盘不存在");
             var source = stock.LocationInfo;
-            var target = Db.Queryable<DtLocationInfo>().Where(l => l.AreaId == source.AreaId && l.RoadwayNo == source.RoadwayNo && l.Id != source.Id && l.LocationStatus == 0 && l.EnableStatus == 0).ToList().FirstOrDefault();
-            if (target == null)
-                return WebResponseContent.Instance.Error("同巷道没有可用货位");
-            Db.Insertable(new Dt_Task { TaskType = 2, PalletCode = stock.PalletCode, SourceAddress = source.LocationCode, TargetAddress = target.LocationCode }).ExecuteCommand();
-            source.LocationStatus = 1;
-            target.LocationStatus = 1;
-            Db.Updateable(source).ExecuteCommand();
-            Db.Updateable(target).ExecuteCommand();
-            return WebResponseContent.Instance.OK("移库任务已生成", target.LocationCode);
+            Db.Ado.BeginTran();
+            try
+            {
+                var target = Db.Queryable<DtLocationInfo>().Where(l => l.AreaId == source.AreaId && l.RoadwayNo == source.RoadwayNo && l.Id != source.Id && l.LocationStatus == 0 && l.EnableStatus == 0).ToList().FirstOrDefault();
+                if (target == null)
+                {
+                    Db.Ado.RollbackTran();
+                    return WebResponseContent.Instance.Error("同巷道没有可用货位");
+                }
+                Db.Insertable(new Dt_Task { TaskType = 2, PalletCode = stock.PalletCode, SourceAddress = source.LocationCode, TargetAddress = target.LocationCode }).ExecuteCommand();
+                source.LocationStatus = 1;
+                target.LocationStatus = 1;
+                Db.Updateable(source).ExecuteCommand();
+                Db.Updateable(target).ExecuteCommand();
+                Db.Ado.CommitTran();
+                return WebResponseContent.Instance.OK("移库任务已生成", target.LocationCode);
+            }
+            catch
+            {
+                Db.Ado.RollbackTran();
+                throw;
+            }
         }
 
         public WebResponseContent ModifyAccessStatus(object input)
