@@ -85,12 +85,11 @@ namespace CalveTo.Controllers
         public IActionResult GetVierificationCode()
         {
             string code = "1234";
-            var coe = new
+            return Json(new
             {
                 base64Str = code.CreateBase64Imgage(),
                 uuidStr = System.Guid.NewGuid()
-            };
-            return Json(coe);
+            });
         }
 
         /// <summary>
