@@ -177,8 +177,8 @@ internal class Program
         app.UseAuthentication();
         app.UseAuthorization();
         app.MapControllers();
-        CacheSettingsOptions cacheSettingsb = App.GetOptions<CacheSettingsOptions>();
-        if (cacheSettingsb.UseRedis && cacheSettingsb.RedisSettings.ClearRedis)
+        CacheSettingsOptions cacheOptions = App.GetOptions<CacheSettingsOptions>();
+        if (cacheOptions.UseRedis && cacheOptions.RedisSettings.ClearRedis)
         {
             ISimpleCacheService redis = app.Services.CreateScope().ServiceProvider.GetService<DORDEBEX_Cache.ISimpleCacheService>();
             redis.DelByPattern("CalveTo:");

@@ -16,11 +16,11 @@ namespace CalveTo.Controllers {
         /// <summary>
         /// 添加物料数据
         /// </summary>
-        /// <param name="options"></param>
+        /// <param name="entity"></param>
         /// <returns></returns>
-        public override ActionResult AddData([FromBody] ProductionModel options)
+        public override ActionResult AddData([FromBody] ProductionModel entity)
         {
-            return base.AddData(options);
+            return base.AddData(entity);
         }
     }
 }

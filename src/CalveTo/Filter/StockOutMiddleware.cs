@@ -17,8 +17,8 @@ namespace CalveTo.Filter
             {
                 while (true)
                 {
-                    IDt_TaskService Dt_RobotTaskService = App.GetService<IDt_TaskService>(true);
-                    Dt_RobotTaskService?.StockCheckingAsync();
+                    IDt_TaskService taskService = App.GetService<IDt_TaskService>(true);
+                    taskService?.StockCheckingAsync();
                     Thread.Sleep(10000); // 阻塞 10 秒
                 }
 

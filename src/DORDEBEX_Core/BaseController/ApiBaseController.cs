@@ -15,10 +15,10 @@ namespace DORDEBEX_Core.BaseController
         public ActionResult GetPageData([FromBody] PageDataOptions options) => Json(Service.GetPageData(options));
 
         [HttpPost, Route("AddData")]
-        public virtual ActionResult AddData([FromBody] TEntity options) => Json(Service.AddData(options));
+        public virtual ActionResult AddData([FromBody] TEntity entity) => Json(Service.AddData(entity));
 
         [HttpPost, Route("UpdateData")]
-        public ActionResult UpdateData([FromBody] TEntity options) => Json(Service.UpdateData(options));
+        public ActionResult UpdateData([FromBody] TEntity entity) => Json(Service.UpdateData(entity));
 
         [HttpPost, Route("DelData")]
         public ActionResult DelData([FromBody] object[] keys) => Json(Service.DeleteData(keys));

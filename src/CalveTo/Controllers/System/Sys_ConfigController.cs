@@ -11,7 +11,7 @@ namespace CalveTo.Controllers
     public class Sys_ConfigController : ApiBaseController<ISys_ConfigService, Sys_Config>
     {
         private readonly IHttpContextAccessor _httpContextAccessor;
-        public Sys_ConfigController(ISys_ConfigService menuService, IHttpContextAccessor httpContextAccessor) : base(menuService)
+        public Sys_ConfigController(ISys_ConfigService service, IHttpContextAccessor httpContextAccessor) : base(service)
         {
             _httpContextAccessor = httpContextAccessor;
         }

@@ -16,7 +16,7 @@ namespace CalveTo.Controllers
     public class Sys_RegistrationController : ApiBaseController<ISys_CompanyRegistrationService, Sys_CompanyRegistration>
     {
         private readonly IHttpContextAccessor _httpContextAccessor;
-        public Sys_RegistrationController(ISys_CompanyRegistrationService userService, IHttpContextAccessor httpContextAccessor) : base(userService)
+        public Sys_RegistrationController(ISys_CompanyRegistrationService service, IHttpContextAccessor httpContextAccessor) : base(service)
         {
             _httpContextAccessor = httpContextAccessor;
         }
@@ -24,9 +24,9 @@ namespace CalveTo.Controllers
         [HttpPost]
         [Route("RegisterCompany")]
         [AllowAnonymous]//允许匿名访问
-        public WebResponseContent RegisterCompany([FromBody] RegistrationDTO saveModel)
+        public WebResponseContent RegisterCompany([FromBody] RegistrationDTO registration)
         {
-            return Service.RegisterCompany(saveModel);
+            return Service.RegisterCompany(registration);
         }
     }
 }
